@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using Sitecore.Diagnostics.InfoService.Client.Model;
+
+namespace Sitecore.Diagnostics.InfoService.Client.Data.SerializationModels
+{
+  /// <summary>
+  /// JSON object keyed by string, deserialized straight into the dictionary.
+  /// </summary>
+  public class CompatibilityMapModel : Dictionary<string, ProductCompatibility>
+  {
+  }
+}
