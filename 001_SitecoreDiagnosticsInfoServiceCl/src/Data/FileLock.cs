@@ -62,7 +62,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data
         Stream stream;
         try
         {
-          FileInfoBase lockFileInfo = FileSystem.FileInfo.FromFileName(lockFilePath);
+          IFileInfo lockFileInfo = FileSystem.FileInfo.FromFileName(lockFilePath);
           // Creates any missing parent directory so the first attempt does not fail on the path.
           lockFileInfo.Directory?.Create();
           // FileShare.None makes any other opener fail until this stream is disposed.

@@ -1,15 +1,18 @@
+using JetBrains.Annotations;
 using System;
 
 namespace Sitecore.Diagnostics.InfoService.Client.Data
 {
   /// <summary>
-  /// A file that has lifetime bounded to the lifetime of this token object.
+  /// The token of a file descriptor.
   /// </summary>
+  /// <seealso cref="System.IDisposable" />
   public interface IFileToken : IDisposable
   {
     /// <summary>
     /// Gets the file path.
     /// </summary>
+    [NotNull]
     string FilePath { get; }
   }
 }

@@ -17,7 +17,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Helpers
     /// Deletes only when the file is present, so a missing file is not an error; other delete
     /// failures still throw.
     /// </summary>
-    public static void DeleteIfExists([NotNull] this FileBase fileBase, [NotNull] string filePath)
+    public static void DeleteIfExists([NotNull] this IFile fileBase, [NotNull] string filePath)
     {
       Assert.ArgumentNotNull(fileBase, nameof(fileBase));
       Assert.ArgumentNotNullOrEmpty(filePath, nameof(filePath));
@@ -31,7 +31,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Helpers
     /// <summary>
     /// With recursive false, a non-empty directory still makes the delete throw.
     /// </summary>
-    public static void DeleteIfExists([NotNull] this DirectoryBase directoryBase, [NotNull] string directoryPath, bool recursive)
+    public static void DeleteIfExists([NotNull] this IDirectory directoryBase, [NotNull] string directoryPath, bool recursive)
     {
       Assert.ArgumentNotNull(directoryBase, nameof(directoryBase));
       Assert.ArgumentNotNullOrEmpty(directoryPath, nameof(directoryPath));
@@ -48,7 +48,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Helpers
     /// Returns false only for IOException; other exceptions, such as access denied, still
     /// propagate.
     /// </summary>
-    public static bool TryDelete([NotNull] this FileBase fileBase, [NotNull] string filePath)
+    public static bool TryDelete([NotNull] this IFile fileBase, [NotNull] string filePath)
     {
       Assert.ArgumentNotNull(fileBase, nameof(fileBase));
       Assert.ArgumentNotNullOrEmpty(filePath, nameof(filePath));
@@ -69,7 +69,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Helpers
     /// Returns false only for IOException, so a locked or non-empty directory reports failure
     /// instead of throwing.
     /// </summary>
-    public static bool TryDelete([NotNull] this DirectoryBase directoryBase, [NotNull] string directoryPath, bool recursive)
+    public static bool TryDelete([NotNull] this IDirectory directoryBase, [NotNull] string directoryPath, bool recursive)
     {
       Assert.ArgumentNotNull(directoryBase, nameof(directoryBase));
       Assert.ArgumentNotNullOrEmpty(directoryPath, nameof(directoryPath));

@@ -22,7 +22,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Helpers
     }
 
     [CanBeNull]
-    public static string GetFileName([NotNull] Uri uri)
+    public static string GetFileName([NotNull] this Uri uri)
     {
       Assert.ArgumentNotNull(uri, nameof(uri));
 

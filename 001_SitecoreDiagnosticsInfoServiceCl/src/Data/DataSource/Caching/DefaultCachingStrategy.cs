@@ -129,7 +129,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource.Caching
 
             // The guard is entered before the lock and so disposed after it, removing the lock
             // path once the lock is released.
-            using (new FsCleanupGuard(lockFilePath, deleteRecursively: true, fileSystem: cacheStore.FileSystem))
+            using (new FsCleanupGuard(lockFilePath, isFile: true, fileSystem: cacheStore.FileSystem))
             {
                 using (new FileLock(
                     lockFilePath,
