@@ -71,9 +71,10 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data
         catch (IOException e)
         {
           // The low 16 bits hold the Win32 error code; 0x20 is a sharing violation and 0x21 a lock
-          // violation, the two cases worth retrying.
+          // violation, the two cases worth retrying. Elsewhere the raw errno is kept, and a held
+          // lock gives EWOULDBLOCK (11 on Linux).
           long hr = e.HResult & 0xFFFF;
-          if (hr == 0x20 || hr == 0x21)
+          if (hr == 0x20 || hr == 0x21 || (!OperatingSystem.IsWindows() && hr == 11))
           {
             Thread.Sleep(RetryIntervalMs);
             continue;
