@@ -44,21 +44,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource
       }
     }
 
-    public IFileToken DownloadFile(Uri uri)
-    {
-      var token = new TempFileToken(FileSystem.Path.GetTempFileName(), FileSystem);
-      try
-      {
-        DownloadToFile(uri, token.FilePath);
-      }
-      catch
-      {
-        token.Dispose();
-        throw;
-      }
-
-      return token;
-    }
+    public IFileToken DownloadFile(Uri uri) => this.DownloadToTempFile(uri, FileSystem);
 
     public void DownloadToFile(Uri uri, string filePath)
     {

@@ -37,23 +37,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource
       return WebClient.DownloadStringValue(Resolve(uri));
     }
 
-    public IFileToken DownloadFile(Uri uri)
-    {
-      Assert.ArgumentNotNull(uri, nameof(uri));
-
-      var token = new TempFileToken(FileSystem.Path.GetTempFileName(), FileSystem);
-      try
-      {
-        DownloadToFile(uri, token.FilePath);
-      }
-      catch
-      {
-        token.Dispose();
-        throw;
-      }
-
-      return token;
-    }
+    public IFileToken DownloadFile(Uri uri) => this.DownloadToTempFile(uri, FileSystem);
 
     public void DownloadToFile(Uri uri, string filePath)
     {
