@@ -5,6 +5,8 @@ using System.IO.Compression;
 using System.Linq;
 using Sitecore.Diagnostics.InfoService.Client;
 using Sitecore.Diagnostics.InfoService.Client.Builder;
+using Sitecore.Diagnostics.InfoService.Client.Data.DataSource;
+using Sitecore.Diagnostics.InfoService.Client.Data.DataSource.Caching;
 using Sitecore.Diagnostics.InfoService.Client.Model.Defaults;
 using Sitecore.Diagnostics.Objects;
 using Xunit;
@@ -109,10 +111,10 @@ namespace Tests
     }
 
     [Theory]
-    [InlineData(nameof(AdvancedFluentServiceClientBuilder.WithoutCompression))]
-    [InlineData(nameof(AdvancedFluentServiceClientBuilder.WithoutMinifiedJson))]
-    [InlineData(nameof(AdvancedFluentServiceClientBuilder.WithoutCaching))]
-    public void ReadsCatalogueWithALayerTurnedOff(string toggle)
+    [InlineData(nameof(AdvancedFluentServiceClientBuilder.WithoutCompression), nameof(CompressedDataSource))]
+    [InlineData(nameof(AdvancedFluentServiceClientBuilder.WithoutMinifiedJson), nameof(MinifiedJsonDataSource))]
+    [InlineData(nameof(AdvancedFluentServiceClientBuilder.WithoutCaching), nameof(CachedDataSource))]
+    public void ReadsCatalogueWithALayerTurnedOff(string toggle, string removedLayer)
     {
       var builder = _Service.Builder();
       typeof(AdvancedFluentServiceClientBuilder).GetMethod(toggle).Invoke(builder, null);
@@ -126,7 +128,14 @@ namespace Tests
         AssertArchiveHoldsDefaultFiles(token.FilePath);
       }
 
-      Assert.Equal(toggle == nameof(AdvancedFluentServiceClientBuilder.WithoutCaching), !Directory.Exists(_Service.CacheRoot + "/SemDataVer-1.0.1"));
+      var layers = new List<string>();
+      for (var source = ((ServiceClient)client).DataAccess.DataSource; source != null; source = (source as IComposedDataSource)?.OriginalSource)
+      {
+        layers.Add(source.GetType().Name);
+      }
+
+      var all = new[] { nameof(MinifiedJsonDataSource), nameof(CachedDataSource), nameof(CompressedDataSource), nameof(RemoteDataSource) };
+      Assert.Equal(all.Where(x => x != removedLayer), layers);
     }
 
     private static void AssertArchiveHoldsDefaultFiles(string path)
