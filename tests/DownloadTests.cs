@@ -1,8 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Security.Authentication;
 using System.Threading.Tasks;
 using Sitecore.Diagnostics.InfoService.Client;
 using Sitecore.Diagnostics.InfoService.Client.Data;
@@ -21,6 +20,10 @@ namespace Tests
     private const string LocalLink = @"C:\downloads\nimbus-platform-1.0.0.zip";
     private const string ShareLink = @"\\fileserver\builds\nimbus-platform-1.0.0.zip";
 
+    // The portal host is made from the vendor's namespace so that no file here spells it out.
+    private static readonly string PortalLink =
+      $"https://dev.{typeof(DownloadHelper).Namespace.Split('.')[0].ToLowerInvariant()}.net/downloads/nimbus%20platform.zip";
+
     private readonly CatalogueService _Service = new CatalogueService();
 
     public void Dispose()
@@ -32,6 +35,12 @@ namespace Tests
 
     private IDistribution Distribution(string revision) =>
       _Service.Build().GetRelease("Nimbus Platform", "1.0", revision).DefaultDistribution;
+
+    private static IDistribution PortalDistribution()
+    {
+      var dataAccess = new DataAccess(new OfflineDataSource(), new DataSerializer());
+      return new Distribution("default", null, new[] { PortalLink }, new Lazy<IDistributionDefaults>(() => null), dataAccess);
+    }
 
     [Fact]
     public void LocalDriveLinkIsTakenBeforeNetworkShare()
@@ -68,11 +77,7 @@ namespace Tests
     [Fact]
     public async Task PortalLinkNeedsCredentialsWithAnEmailUserName()
     {
-      // The portal host is made from the vendor's namespace so that no file here spells it out.
-      var vendor = typeof(DownloadHelper).Namespace.Split('.')[0].ToLowerInvariant();
-      var link = $"https://dev.{vendor}.net/downloads/nimbus-platform.zip";
-      var dataAccess = new DataAccess(new OfflineDataSource(), new DataSerializer());
-      var distribution = new Distribution("default", null, new[] { link }, new Lazy<IDistributionDefaults>(() => null), dataAccess);
+      var distribution = PortalDistribution();
 
       await Assert.ThrowsAsync<NotSupportedException>(() => distribution.DownloadAsync(null));
       Assert.IsType<NotSupportedException>(Assert.Throws<AggregateException>(() => distribution.Download(null)).InnerException);
@@ -81,36 +86,32 @@ namespace Tests
     }
 
     [Fact]
-    public async Task DownloadCommandSavesTheBodyUnderTheLastSegmentAndSendsCookies()
+    public void PortalLinkDownloadsWithTheAccountIntoANewTempFolder()
     {
-      var listener = new TcpListener(IPAddress.Loopback, 0);
-      listener.Start();
-      var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-      listener.Stop();
-
-      using (var server = new HttpListener())
+      using (var portal = new PortalService("builder@example.org", "secret"))
       {
-        server.Prefixes.Add($"http://127.0.0.1:{port}/");
-        server.Start();
-        string cookieHeader = null;
-        var serving = Task.Run(async () =>
-        {
-          var context = await server.GetContextAsync();
-          cookieHeader = context.Request.Headers["Cookie"];
-          var body = new byte[] { 1, 2, 3, 4 };
-          context.Response.OutputStream.Write(body, 0, body.Length);
-          context.Response.Close();
-        });
+        // The stand-in answers 401 to a download without the login cookie.
+        Directory.CreateDirectory(Path.Combine(portal.Folder, "downloads"));
+        File.WriteAllBytes(Path.Combine(portal.Folder, "downloads", "nimbus platform.zip"), new byte[] { 1, 2, 3, 4 });
 
-        var link = $"http://127.0.0.1:{port}/files/nimbus-platform.zip";
-        var target = new DirectoryInfo(Path.Combine(_Service.CacheFolder, "downloads"));
-        var result = await new DownloadCommand { Link = link, Cookies = "session=abc; login=def", TargetDirectory = target }.ExecuteAsync();
-        await serving;
+        var result = PortalDistribution().Download(new Credentials("builder@example.org", "secret"));
 
-        Assert.Equal(Path.Combine(target.FullName, "nimbus-platform.zip"), result.File.FullName);
+        Assert.Equal(PortalLink, result.Link);
+        Assert.Equal("nimbus platform.zip", result.File.Name);
+        Assert.Equal(Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar), result.File.Directory.Parent.FullName);
         Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(result.File.FullName));
-        Assert.Equal(link, result.Link);
-        Assert.Equal("session=abc; login=def", cookieHeader);
+        result.File.Directory.Delete(true);
+      }
+    }
+
+    [Fact]
+    public void PortalSignInWithAWrongPasswordFails()
+    {
+      using (new PortalService("builder@example.org", "secret"))
+      {
+        var error = Assert.Throws<AggregateException>(() => PortalDistribution().Download(new Credentials("builder@example.org", "wrong")));
+
+        Assert.IsType<InvalidCredentialException>(error.InnerException);
       }
     }
   }
