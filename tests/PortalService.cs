@@ -38,7 +38,7 @@ namespace Tests
 
     private bool IssuedByTheStandIn(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
     {
-      if (certificate == null || errors.HasFlag(SslPolicyErrors.RemoteCertificateNameMismatch))
+      if (errors.HasFlag(SslPolicyErrors.RemoteCertificateNameMismatch))
       {
         return false;
       }

@@ -26,7 +26,6 @@ namespace PortalStandIn
     private readonly string _UserName;
     private readonly string _Password;
     private readonly ConcurrentDictionary<string, bool> _LoginTokens = new ConcurrentDictionary<string, bool>();
-    private readonly ConcurrentDictionary<string, X509Certificate2> _Certificates = new ConcurrentDictionary<string, X509Certificate2>();
 
     public PortalServer(string folder, int port, string userName, string password)
     {
@@ -38,7 +37,6 @@ namespace PortalStandIn
       var request = new CertificateRequest("CN=Portal stand-in authority", ECDsa.Create(ECCurve.NamedCurves.nistP256), HashAlgorithmName.SHA256);
       request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
       request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
-      request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
       Authority = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
     }
 
@@ -93,7 +91,7 @@ namespace PortalStandIn
           var host = target.Split(':')[0];
           await WriteAsync(stream, "HTTP/1.1 200 Connection Established\r\n\r\n");
           var tlsStream = new SslStream(stream);
-          await tlsStream.AuthenticateAsServerAsync(_Certificates.GetOrAdd(host, Issue));
+          await tlsStream.AuthenticateAsServerAsync(Issue(host));
           stream = tlsStream;
           head = await ReadHeadAsync(stream);
           requestLine = head[0].Split(' ');
@@ -102,7 +100,6 @@ namespace PortalStandIn
 
         var headers = head.Skip(1).Select(x => x.Split(':', 2)).ToDictionary(x => x[0].Trim(), x => x[1].Trim(), StringComparer.OrdinalIgnoreCase);
         await AnswerAsync(stream, requestLine[0], new Uri(target), headers);
-        await stream.FlushAsync();
       }
     }
 
@@ -168,8 +165,6 @@ namespace PortalStandIn
       var names = new SubjectAlternativeNameBuilder();
       names.AddDnsName(host);
       request.CertificateExtensions.Add(names.Build());
-      request.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
-      request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
       using (var certificate = request.Create(Authority, Authority.NotBefore, Authority.NotAfter, RandomNumberGenerator.GetBytes(16)))
       {
         return certificate.CopyWithPrivateKey(key);
