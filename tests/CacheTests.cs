@@ -78,6 +78,8 @@ namespace Tests
     {
       Directory.CreateDirectory(Path.Combine(_Service.CacheRoot, "broken", "sub"));
       File.WriteAllText(Path.Combine(_Service.CacheRoot, ".deleteQueueCritical-broken"), string.Empty);
+      // A marker whose folder is already gone counts as done.
+      File.WriteAllText(Path.Combine(_Service.CacheRoot, ".deleteQueueCritical-gone"), string.Empty);
 
       _Service.Build();
 

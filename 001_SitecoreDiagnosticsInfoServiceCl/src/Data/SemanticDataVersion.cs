@@ -58,9 +58,14 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data
         return null;
       }
 
-      // The data part is trimmed; if it is empty, the constructor throws rather than returning
-      // null.
-      return new SemanticDataVersion(versionStr.Substring(0, pos).Trim(), revision);
+      // The data part is trimmed; an empty one returns null.
+      string dataVersion = versionStr.Substring(0, pos).Trim();
+      if (dataVersion.Length == 0)
+      {
+        return null;
+      }
+
+      return new SemanticDataVersion(dataVersion, revision);
     }
 
     #region Object overrides

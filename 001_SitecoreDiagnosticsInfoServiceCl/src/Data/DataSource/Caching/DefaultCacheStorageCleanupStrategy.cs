@@ -295,12 +295,12 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource.Caching
             using (var guard = this.CreateDeleteQueueFileGuard(cacheRoot, directoryName, fileSystem, addToCriticalQueue))
             {
                 // Cleanup stays disabled until the delete succeeds; any failure keeps the queue
-                // marker on disk.
+                // marker on disk. A folder that is already gone counts as deleted.
                 guard.DisableCleanup();
 
                 try
                 {
-                    fileSystem.Directory.Delete(fileSystem.Path.Combine(cacheRoot, directoryName), true);
+                    fileSystem.Directory.DeleteIfExists(fileSystem.Path.Combine(cacheRoot, directoryName), true);
                     guard.EnableCleanup();
                 }
                 catch (Exception)
