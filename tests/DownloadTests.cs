@@ -88,13 +88,14 @@ namespace Tests
     [Fact]
     public void PortalLinkDownloadsWithTheAccountIntoANewTempFolder()
     {
-      using (var portal = new PortalService("builder@example.org", "secret"))
+      // The password holds JSON's quote and escape characters.
+      using (var portal = new PortalService("builder@example.org", "se\"cr\\et"))
       {
         // The stand-in answers 401 to a download without the login cookie.
         Directory.CreateDirectory(Path.Combine(portal.Folder, "downloads"));
         File.WriteAllBytes(Path.Combine(portal.Folder, "downloads", "nimbus platform.zip"), new byte[] { 1, 2, 3, 4 });
 
-        var result = PortalDistribution().Download(new Credentials("builder@example.org", "secret"));
+        var result = PortalDistribution().Download(new Credentials("builder@example.org", "se\"cr\\et"));
 
         Assert.Equal(PortalLink, result.Link);
         Assert.Equal("nimbus platform.zip", result.File.Name);

@@ -6,6 +6,7 @@ namespace Sitecore.Diagnostics.Net.Providers
   using System.Net;
   using System.Security.Authentication;
   using System.Text;
+  using System.Text.Json;
   using System.Threading.Tasks;
   using JetBrains.Annotations;
   using Sitecore.Diagnostics.Base;
@@ -92,9 +93,8 @@ namespace Sitecore.Diagnostics.Net.Providers
       var cookies = new CookieContainer();
       request.CookieContainer = cookies;
 
-      // The body is built by interpolation with no escaping, so a quote or backslash in the user
-      // name or password changes the JSON.
-      var content = @"{" + $@"""username"":""{username}"",""password"":""{password}""" + @"}";
+      // Each value is written as a JSON string, so a quote or backslash in it is escaped.
+      var content = @"{" + $@"""username"":{JsonSerializer.Serialize(username)},""password"":{JsonSerializer.Serialize(password)}" + @"}";
       // The length is the UTF-8 byte count, which matches what StreamWriter writes by default.
       request.ContentLength = Encoding.UTF8.GetByteCount(content);
 
