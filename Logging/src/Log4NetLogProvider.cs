@@ -1,7 +1,6 @@
 using JetBrains.Annotations;
 using log4net;
 using Sitecore.Diagnostics.Base;
-using log4Net = log4net.LogManager;
 
 namespace Sitecore.Diagnostics.Logging
 {
@@ -31,7 +30,7 @@ namespace Sitecore.Diagnostics.Logging
       Assert.ArgumentNotNull(message, "message");
 
       // This resolves the same logger as GetLogger, since that helper only forwards to this call.
-      var log = log4Net.GetLogger(ownerType);
+      var log = LogManager.GetLogger(ownerType);
 
       // log4net takes the message first and the exception second, which is the reverse of this
       // method's parameter order.
@@ -128,7 +127,7 @@ namespace Sitecore.Diagnostics.Logging
     /// </summary>
     private static ILog GetLogger(System.Type ownerType)
     {
-      return log4Net.GetLogger(ownerType);
+      return LogManager.GetLogger(ownerType);
     }
   }
 }
