@@ -64,7 +64,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model
             DownloadInfo result = null;
             // Runs the async download on a pool thread and blocks on it, so the await does not
             // resume on a captured context that this thread is blocking.
-            Task.Run(async () => result = await DownloadAsync(credentials).ConfigureAwait(false))?.Wait();
+            Task.Run(async () => result = await DownloadAsync(credentials).ConfigureAwait(false)).Wait();
             // Throws if the download finished without producing a result.
             return result.IsNotNull();
         }

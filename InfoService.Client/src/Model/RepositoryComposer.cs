@@ -35,7 +35,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model
             // IsNotNull throws naming the missing product.
             return new Repository(model.Products.ToDictionary(
                 kv => kv.Key,
-                kv => (IProduct)CreateProduct(kv.Key, kv.Value, metadataMap.TryGetValue(kv.Key).IsNotNull($"Metdata for {kv.Key} is absent"), compatibilityMap.TryGetValue(kv.Key).IsNotNull($"Compatibility for {kv.Key} is absent"), dataAccess)
+                kv => CreateProduct(kv.Key, kv.Value, metadataMap.TryGetValue(kv.Key).IsNotNull($"Metdata for {kv.Key} is absent"), compatibilityMap.TryGetValue(kv.Key).IsNotNull($"Compatibility for {kv.Key} is absent"), dataAccess)
             ));
         }
 
@@ -66,7 +66,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model
         {
             var versions = versionMapModel.ToDictionary(
                 kv => kv.Key,
-                kv => CreateVersion(name, kv.Key, kv.Value, dataAccess, compatibility.TryGetValue(kv.Key)) as IProductVersion
+                kv => CreateVersion(name, kv.Key, kv.Value, dataAccess, compatibility.TryGetValue(kv.Key))
             );
 
             return new Product(name, versions, metadata);
@@ -82,7 +82,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model
 
             // A release without distributions gets an empty map, so DefaultDistribution and
             // prefetching still work and simply find nothing.
-            var distributionsMap = model.Distributions?.ToDictionary(kv => kv.Key, kv => CreateDistribution(kv.Key, kv.Value, dataAccess) as IDistribution)
+            var distributionsMap = model.Distributions?.ToDictionary(kv => kv.Key, kv => CreateDistribution(kv.Key, kv.Value, dataAccess))
                 ?? new System.Collections.Generic.Dictionary<string, IDistribution>();
 
             // Parsing is exact and culture-invariant; a date in any other shape throws

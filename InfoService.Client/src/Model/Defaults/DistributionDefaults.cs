@@ -47,8 +47,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model.Defaults
       // Databases come first, then file sets, then the configuration; each child reads only its
       // own section of the settings.
       IEnumerable<IRecursiveDataPrefetcher> otherPrefetchers =
-        this.Databases.Values.Cast<IRecursiveDataPrefetcher>().Concat<IRecursiveDataPrefetcher>(
-          (IEnumerable<IRecursiveDataPrefetcher>)this.Files.Values).ConcatSingle<IRecursiveDataPrefetcher>(this.Configs);
+        this.Databases.Values.Concat<IRecursiveDataPrefetcher>(this.Files.Values).ConcatSingle(this.Configs);
       foreach (IRecursiveDataPrefetcher dataPrefetcher in otherPrefetchers)
       {
         dataPrefetcher.PrefetchDataRecursively(settings);

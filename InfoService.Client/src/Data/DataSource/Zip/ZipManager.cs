@@ -24,7 +24,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource.Zip
       public ZipArchiveAdapter(ZipArchive archive)
       {
         _Archive = archive;
-        Entries = archive.Entries.Select(x => (IZipArchiveEntry)new ZipArchiveEntryAdapter(x)).ToList();
+        Entries = archive.Entries.Select(x => new ZipArchiveEntryAdapter(x)).ToList();
       }
 
       public IReadOnlyList<IZipArchiveEntry> Entries { get; }
