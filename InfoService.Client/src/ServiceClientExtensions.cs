@@ -113,10 +113,10 @@ namespace Sitecore.Diagnostics.InfoService.Client
 
       // Version and revision are exact dictionary keys here; no normalisation of the strings is
       // done.
-      var theVersion = product.Versions.TryGetValue(version);
-      Assert.IsNotNull(theVersion, string.Format("Cannot locate {0}/{1} in {2}", productName, version, nameof(IServiceClient)));
+      var productVersion = product.Versions.TryGetValue(version);
+      Assert.IsNotNull(productVersion, string.Format("Cannot locate {0}/{1} in {2}", productName, version, nameof(IServiceClient)));
 
-      var result = theVersion.Releases.TryGetValue(revision);
+      var result = productVersion.Releases.TryGetValue(revision);
       Assert.IsNotNull(result, string.Format("Cannot locate {0}/{1} rev. {2} in {3}", productName, version, revision, nameof(IServiceClient)));
 
       return result;
@@ -142,16 +142,16 @@ namespace Sitecore.Diagnostics.InfoService.Client
       var version = product.Versions.TryGetValue(majorMinor);
       if (version == null)
       {
-        var versionTwoSeg = majorMinor + "." + 0;
-        version = product.Versions.TryGetValue(versionTwoSeg);
+        var threeSegmentVersion = majorMinor + ".0";
+        version = product.Versions.TryGetValue(threeSegmentVersion);
         Assert.IsNotNull(version, string.Format("Cannot locate {0}/{1} in {2}", productName, majorMinor, nameof(IServiceClient)));
       }
 
-      var theUpdate = releaseVersion.Update;
+      var update = releaseVersion.Update;
 
       // we call it "strict" version, because the version actualy has 5 segments, and in a first two of them not the exact version could be matched.
-      var strictRelease = version.Releases.Values.FirstOrDefault(x => x.Version.Update == theUpdate);
-      Assert.IsNotNull(strictRelease, string.Format("Cannot locate {0}/{1} Update-{2} in {3}", productName, majorMinor, theUpdate, nameof(IServiceClient)));
+      var strictRelease = version.Releases.Values.FirstOrDefault(x => x.Version.Update == update);
+      Assert.IsNotNull(strictRelease, string.Format("Cannot locate {0}/{1} Update-{2} in {3}", productName, majorMinor, update, nameof(IServiceClient)));
       return strictRelease;
     }
   }

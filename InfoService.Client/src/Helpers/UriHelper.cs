@@ -26,16 +26,16 @@ namespace Sitecore.Diagnostics.InfoService.Client.Helpers
     {
       Assert.ArgumentNotNull(uri, nameof(uri));
 
-      string mayBeFileNameCandidate = GetFileNameCandidate(uri);
+      string fileNameCandidate = GetFileNameCandidate(uri);
 
       // Returns null for an empty last segment (a URI ending in "/") or any name with characters
       // invalid in a file name.
-      if (string.IsNullOrEmpty(mayBeFileNameCandidate) || mayBeFileNameCandidate.IndexOfAny(Path.GetInvalidFileNameChars()) > -1)
+      if (string.IsNullOrEmpty(fileNameCandidate) || fileNameCandidate.IndexOfAny(Path.GetInvalidFileNameChars()) > -1)
       {
         return null;
       }
 
-      return mayBeFileNameCandidate;
+      return fileNameCandidate;
     }
 
     [NotNull]

@@ -62,7 +62,7 @@ namespace Sitecore.Diagnostics.Net.Providers
       {
         if (link != null)
         {
-          var downloadOptions = new DownloadCommand
+          var downloadCommand = new DownloadCommand
                                   {
                                     Link = link,
                                     Cookies = cookies,
@@ -71,7 +71,7 @@ namespace Sitecore.Diagnostics.Net.Providers
 
           // Only the first non-null portal link is ever used; its download is retried up to three
           // times with a ten second delay.
-          return await Retryer.Retry(async () => await downloadOptions.ExecuteAsync(), 3, 10000);
+          return await Retryer.Retry(async () => await downloadCommand.ExecuteAsync(), 3, 10000);
         }
       }
 
@@ -100,9 +100,9 @@ namespace Sitecore.Diagnostics.Net.Providers
 
       using (var queryDataStream = request.GetRequestStream())
       {
-        using (var streamWrite = new StreamWriter(queryDataStream))
+        using (var streamWriter = new StreamWriter(queryDataStream))
         {
-          streamWrite.Write(content);
+          streamWriter.Write(content);
         }
       }
 
