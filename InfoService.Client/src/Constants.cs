@@ -9,7 +9,7 @@ namespace Sitecore.Diagnostics.InfoService.Client
   public static class Constants
   {
     /// <summary>
-    /// Cartographer of file sets.
+    /// Keys of file sets.
     /// </summary>
     public static class FileSetKeys
     {

@@ -18,8 +18,8 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model
         public string MajorMinor => $"{Major}.{Minor}";
 
         /// <summary>
-        /// Major and minor are joined as text before parsing, so 8.1 gives 81, but 10.1 and 1.01
-        /// both give 101.
+        /// Major and minor are joined as text before parsing, so 8.1 gives 81, but 11.1 and 1.11
+        /// both give 111.
         /// </summary>
         public int MajorMinorInt => int.Parse($"{Major}{Minor}");
 

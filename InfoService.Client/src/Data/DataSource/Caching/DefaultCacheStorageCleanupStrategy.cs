@@ -245,6 +245,8 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource.Caching
                 {
                     // if such directory exists, the exception was occurred while performing the upgrade
                     // otherwise, the issue is with previousWorkingFolderPath not being directy deletable
+                    // A move failure that left no new folder is swallowed here; the
+                    // previous folder is then handled by the old-folder deletion pass.
                     if (fileSystem.Directory.Exists(newFolderPath))
                     {
                         // if we could not upgrade data to a new directory, we should delete the broken directory
@@ -262,8 +264,6 @@ namespace Sitecore.Diagnostics.InfoService.Client.Data.DataSource.Caching
                         }
                         catch (Exception ex)
                         {
-                            // A move failure that left no new folder is swallowed here; the
-                            // previous folder is then handled by the old-folder deletion pass.
                             throw new InvalidOperationException("Cache migration failed and corrupted directory " +
                                                                 "cannot be deleted. Please restart the tool and " +
                                                                 "try to use data again.", ex);
