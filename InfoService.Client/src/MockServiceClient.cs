@@ -1,14 +1,11 @@
 using Sitecore.Diagnostics.InfoService.Client.Data;
 using Sitecore.Diagnostics.InfoService.Client.Model;
-using Sitecore.Diagnostics.Base;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 using Sitecore.Diagnostics.InfoService.Client.Prefetching;
 
 using Product = Sitecore.Diagnostics.InfoService.Client.Model.Product;
-using SearchOption = System.IO.SearchOption;
 
 namespace Sitecore.Diagnostics.InfoService.Client
 {

@@ -62,10 +62,9 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model.Defaults
       // ToDictionary copies the entries, so later changes to the model do not alter the result.
       IReadOnlyDictionary<string, IDefaultDatabaseInfo> databases = model.Databases.ToDictionary(kv => kv.Key,
         kv => this.CreateDatabaseInfo(kv.Key, kv.Value, dataAccess));
-      AssemblyMapModel assembliesModel = model.Assemblies;
       IReadOnlyDictionary<string, IDefaultFileSetInfo> files = model.Files.ToDictionary(kv => kv.Key,
         kv => this.CreateFileSetInfo(kv.Key, kv.Value, dataAccess));
-      return new DistributionDefaults(assembliesModel, configs, databases, files);
+      return new DistributionDefaults(model.Assemblies, configs, databases, files);
     }
 
     [NotNull]
