@@ -41,7 +41,7 @@ namespace Sitecore.Diagnostics.Net.Providers
       
       if (!devLinks.Any())
       {
-        return await Task.FromResult<DownloadInfo>(null).IsNotNull();
+        return await Task.FromResult<DownloadInfo>(null);
       }
 
       var password = credentials?.Password;
@@ -75,7 +75,7 @@ namespace Sitecore.Diagnostics.Net.Providers
         }
       }
 
-      return await Task.FromResult<DownloadInfo>(null).IsNotNull();
+      return await Task.FromResult<DownloadInfo>(null);
     }
 
     [NotNull]

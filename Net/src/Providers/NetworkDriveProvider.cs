@@ -3,7 +3,6 @@ namespace Sitecore.Diagnostics.Net.Providers
   using System.IO;
   using System.Linq;
   using System.Threading.Tasks;
-  using Sitecore.Diagnostics.Base;
   using Sitecore.Diagnostics.Objects;
 
   internal class NetworkDriveProvider : IDownloadProvider
@@ -21,12 +20,12 @@ namespace Sitecore.Diagnostics.Net.Providers
         var path = sharpIndex >= 0 ? link.Substring(0, sharpIndex) : link;
         if (File.Exists(path))
         {
-          return await Task.FromResult<DownloadInfo>(new DownloadInfo(new FileInfo(path), link)).IsNotNull();
+          return await Task.FromResult(new DownloadInfo(new FileInfo(path), link));
         }
       }
 
       // Links are tried in order; the first existing file wins, otherwise null is returned.
-      return await Task.FromResult<DownloadInfo>(null).IsNotNull();
+      return await Task.FromResult<DownloadInfo>(null);
     }
   }
 }
