@@ -27,7 +27,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model.Defaults
         {
           return null;
         }
-        return DataAccessExtensions.FetchAsXmlDocumentFrom(webConfigResultUrl, this.DataAccess);
+        return webConfigResultUrl.FetchAsXmlDocumentFrom(this.DataAccess);
       }
     }
 
@@ -40,7 +40,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model.Defaults
         {
           return null;
         }
-        return DataAccessExtensions.FetchAsXmlDocumentFrom(normalizedUrl, this.DataAccess);
+        return normalizedUrl.FetchAsXmlDocumentFrom(this.DataAccess);
       }
     }
 
@@ -61,7 +61,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model.Defaults
         {
           return null;
         }
-        return DataAccessExtensions.FetchAsXmlDocumentFrom(showConfigUrl, this.DataAccess);
+        return showConfigUrl.FetchAsXmlDocumentFrom(this.DataAccess);
       }
     }
 
@@ -74,7 +74,7 @@ namespace Sitecore.Diagnostics.InfoService.Client.Model.Defaults
         {
           return null;
         }
-        return DataAccessExtensions.FetchAsXmlDocumentFrom(normalizedUrl, this.DataAccess);
+        return normalizedUrl.FetchAsXmlDocumentFrom(this.DataAccess);
       }
     }
 
